@@ -306,8 +306,9 @@ namespace UnityEngine
         // An object and its children enter the scene.
         public static void Load(GameObject root)
         {
-            scene.AddRange(root.Tree());
-            foreach (var b in root.Tree().SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray())
+            var tree = root.Tree().ToArray();
+            scene.AddRange(tree);
+            foreach (var b in tree.SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray())
                 b.Call("Awake");
         }
 

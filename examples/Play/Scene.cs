@@ -43,10 +43,10 @@ public static class Scene
             "plantCost", new[] { 50, 75 }, "buildLocation", buildLocations, "spinnerCost", costLabels[0], "brezzyCost", costLabels[1], "plantPanel", plantPanel);
 
         var tower = Make(root.transform, -6, 0);
-        var pivot = turretPivot = Make(tower.transform, 0, 0).transform;
+        turretPivot = Make(tower.transform, 0, 0).transform;
         upgradeParts = Enumerable.Range(0, 9).Select(i => Make(tower.transform, 0, 0)).ToArray();
         upgradeParts.ToList().ForEach(p => p.SetActive(false));
-        turret = Add<Turret>(tower, "pivotPoint", pivot, "firePoint", Make(pivot, 0, 0.5f).transform, "projectile", projectile,
+        turret = Add<Turret>(tower, "pivotPoint", turretPivot, "firePoint", Make(turretPivot, 0, 0.5f).transform, "projectile", projectile,
             "audioPlayer", tower.AddComponent<AudioSource>(), "damageCostText", costLabels[2], "fireRateCostText", costLabels[3],
             "pierceCostText", costLabels[4], "upgradePanel", upgradePanel, "upgradeDamageParts", upgradeParts[0..3],
             "upgradeFireRateParts", upgradeParts[3..6], "upgradePierceParts", upgradeParts[6..9]);
